@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 
 namespace Configuation
 {
@@ -28,10 +29,9 @@ namespace Configuation
                 return;
             using (FileStream stream = new FileStream(m_FirmVersionPath, FileMode.Open))
             {
-                // These masks keep only nibbles of the low byte, so they do not mirror the *255
-                // decoding in LoadInfo.
-                stream.WriteByte((byte)(m_LastPlayIndex & 0xF0));
-                stream.WriteByte((byte)(m_LastPlayIndex & 0x0F));
+                // High byte, then low byte, as LoadInfo reads them.
+                stream.WriteByte((byte)(m_LastPlayIndex >> 8));
+                stream.WriteByte((byte)(m_LastPlayIndex & 0xFF));
                 stream.Flush();
             }
         }
@@ -39,14 +39,14 @@ namespace Configuation
         {
             if (File.Exists(m_FirmVersionPath) == false)
                 return;
-            using (StreamReader reader = new StreamReader(m_FirmVersionPath))
+            using (StreamReader reader = new StreamReader(m_FirmVersionPath, Encoding.GetEncoding(28591), false))
             {
                 char[] chars = new char[6];
-                // StreamReader decodes text, so bytes above 0x7F may not arrive as the same
-                // values; a short file leaves zero characters.
+                // Latin-1 gives each byte as the char of the same value; a short file leaves zero
+                // characters.
                 reader.Read(chars, 0, 6);
-                // Bytes 2 and 3 give 2*255+3 = 513; the multiplier is 255, not 256.
-                m_LastPlayIndex = (short)((byte)chars[0] * 255 + (byte)chars[1]);
+                // The first two bytes hold the index, high byte first.
+                m_LastPlayIndex = (short)((byte)chars[0] * 256 + (byte)chars[1]);
                 m_Volume = (byte)chars[2];
                 m_Sleep = (byte)chars[3];
                 m_VersionLarge = chars[4];
