@@ -38,7 +38,7 @@ namespace Configuation
             try
             {
                 String path = AppEnvironment.LockSettingFilePath;
-                Log.Information("Unlock info:", path);
+                Log.Information("Unlock info:{0}", path);
                 // OpenOrCreate does not truncate, so a longer existing file keeps its trailing
                 // text; only the first line is read back.
                 using (System.IO.Stream stream = new FileStream(path, FileMode.OpenOrCreate))
