@@ -86,7 +86,7 @@ namespace Configuation
                     SourceLevels LogLevel1 = SourceLevels.Off;
                     try
                     {
-                        LogLevel1 = (SourceLevels)Convert.ToInt16(level);
+                        LogLevel1 = (SourceLevels)Convert.ToInt32(level);
                         LogLevel |= LogLevel1;
                     }
                     catch
@@ -411,7 +411,10 @@ namespace Configuation
             Process[] processes = Process.GetProcessesByName(appName);
             foreach (Process p in processes)
             {
-                p.Kill();
+                using (p)
+                {
+                    p.Kill();
+                }
             }
         }
         public static Boolean IsApplicationStart(String appPath)

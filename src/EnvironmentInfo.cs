@@ -8,7 +8,7 @@ namespace Configuation
     {
         /// <summary>
         /// Loaded once in the constructor; a failed load only shows a message box, leaving an empty
-        /// document, so later reads of RootNode throw.
+        /// document, so later GetValue calls throw.
         /// </summary>
         private XmlDocument m_DeviceInfoXml;
         public EnvironmentInfo(string path)
@@ -26,9 +26,7 @@ namespace Configuation
         }
         protected XmlNode RootNode
         {
-            // Index 1 assumes the file starts with an XML declaration followed by the root
-            // element; without the declaration this picks the wrong node or none.
-            get { return m_DeviceInfoXml.ChildNodes[1]; }
+            get { return m_DeviceInfoXml.DocumentElement; }
         }
         public String GetValue(String key)
         {

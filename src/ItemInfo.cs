@@ -74,9 +74,7 @@ namespace Configuation
             {
                 XmlDocument updateDoc = new XmlDocument();
                 updateDoc.Load(m_VersionXmlLocalPath);
-                // FirstChild must be the element carrying the attributes, so Update.xml is
-                // expected to have no XML declaration.
-                XmlNode updateNode = updateDoc.FirstChild;
+                XmlNode updateNode = updateDoc.DocumentElement;
                 Version = updateNode.Attributes["NewVersion"].Value;
                 URL = updateNode.Attributes["URL"].Value;
                 LocalPath = String.Empty;

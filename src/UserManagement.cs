@@ -19,17 +19,20 @@ namespace Configuation
             {
                 m_UserInfoXml.Load(AppEnvironment.UserInfoPath);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // A file that exists but cannot be read now (locked, access denied) is not replaced.
+                if (ex is UnauthorizedAccessException || (ex is IOException && File.Exists(AppEnvironment.UserInfoPath)))
+                    throw;
                 String xml="<?xml version=\"1.0\" encoding=\"utf-8\" ?><UserInfo></UserInfo>";
-                // An unreadable or missing file starts an empty list that is written on the first
+                // A missing or malformed file starts an empty list that is written on the first
                 // AddUser, replacing the old file.
                 m_UserInfoXml.LoadXml(xml);
             }
         }
         protected XmlNode RootNode
         {
-            get { return m_UserInfoXml.ChildNodes[1]; }
+            get { return m_UserInfoXml.DocumentElement; }
         }
         public void AddUser(String userName, String userDomain)
         {

@@ -53,7 +53,6 @@ namespace Configuation
                             "<Firmware PID=\"202913-2\"  Version=\"1.0.0.0\" URL=\"\"  LocalPath=\"\"/>" +
                             "</VersionInfo>";
 
-            // The declaration comes first so RootNode's ChildNodes[1] lands on VersionInfo.
             xmlDoc.LoadXml(strXml);
             try
             {
@@ -69,7 +68,7 @@ namespace Configuation
         }
         protected XmlNode RootNode
         {
-            get { return m_VersionInfoXml.ChildNodes[1]; }
+            get { return m_VersionInfoXml.DocumentElement; }
         }
         protected XmlNode SoftwareNode
         {
@@ -99,7 +98,7 @@ namespace Configuation
             set
             {
                 // Setting only changes memory; call SaveVersionInfo to persist.
-                RootNode.Attributes["AutoUpdate"].Value = value ? "True" : "False";
+                m_VersionInfoXml.DocumentElement.SetAttribute("AutoUpdate", value ? "True" : "False");
             }
         }
         public void Refresh()

@@ -19,6 +19,11 @@ namespace Configuation.Tests
             Assert.Equal(SourceLevels.Critical | SourceLevels.Error | SourceLevels.Warning | SourceLevels.Information, AppEnvironment.LoggerLevel);
             Assert.Equal("http://localhost/update/version?PID={0}&Version={1}", AppEnvironment.DownloadURLFormat);
             Assert.Equal(String.Empty, new EnvironmentInfo(AppEnvironment.EnvironmentInfoPath).GetValue("NoSuchKey"));
+
+            String path = Path.Combine(Path.GetTempPath(), "EnvironmentInfoTest.xml");
+            File.WriteAllText(path, "<EnvironmentInfo><add key=\"AppName\" value=\"Other.exe\" /></EnvironmentInfo>");
+            Assert.Equal("Other.exe", new EnvironmentInfo(path).GetValue("AppName"));
+            File.Delete(path);
         }
 
         [Fact]

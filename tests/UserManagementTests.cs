@@ -18,6 +18,9 @@ namespace Configuation.Tests
             UserManagement users = new UserManagement();
             Assert.True(users.IsExist("alice", "HOME"));
             Assert.False(users.IsExist("alice", "WORK"));
+
+            File.WriteAllText(AppEnvironment.UserInfoPath, "<UserInfo><add UserName=\"bob\" UserDomain=\"HOME\" /></UserInfo>");
+            Assert.True(new UserManagement().IsExist("bob", "HOME"));
             File.Delete(AppEnvironment.UserInfoPath);
         }
     }

@@ -27,6 +27,19 @@ namespace Configuation.Tests
         }
 
         [Fact]
+        public void FileWithACommentBeforeTheRoot_IsLoaded()
+        {
+            String path = Path.Combine(AppEnvironment.TempFolder, "VersionInfoTest.xml");
+            File.WriteAllText(path, "<?xml version=\"1.0\"?><!-- saved by hand --><VersionInfo AutoUpdate=\"True\"><Software PID=\"202913-1\" Version=\"1.0.0.3\" URL=\"\" LocalPath=\"\" /><Firmware PID=\"202913-2\" Version=\"1.0.0.4\" URL=\"\" LocalPath=\"\" /></VersionInfo>");
+
+            VersionInfo versionInfo = new VersionInfo(path);
+            Assert.True(versionInfo.AutoUpdate);
+            Assert.Equal("1.0.0.3", versionInfo.SoftwareInfo.Version);
+            Assert.Equal("1.0.0.4", versionInfo.FirmwareInfo.Version);
+            File.Delete(path);
+        }
+
+        [Fact]
         public void Update_AppliesTheDownloadedUpdateXml()
         {
             VersionInfo versionInfo = new VersionInfo(AppEnvironment.CurrentVersionInfoPath);
@@ -39,6 +52,10 @@ namespace Configuation.Tests
             Assert.Equal("1.0.0.7", firmware.Version);
             Assert.Equal("http://localhost/firmware.bin", firmware.URL);
             Assert.Equal(String.Empty, firmware.LocalPath);
+
+            File.WriteAllText(firmware.VersionXmlLocalPath, "<?xml version=\"1.0\" encoding=\"utf-8\" ?><Update NewVersion=\"1.0.0.8\" URL=\"http://localhost/firmware.bin\" />");
+            firmware.Update();
+            Assert.Equal("1.0.0.8", firmware.Version);
             File.Delete(firmware.VersionXmlLocalPath);
         }
 
