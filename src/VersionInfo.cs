@@ -98,7 +98,7 @@ namespace Configuation
             set
             {
                 // Setting only changes memory; call SaveVersionInfo to persist.
-                m_VersionInfoXml.DocumentElement.SetAttribute("AutoUpdate", value ? "True" : "False");
+                ((XmlElement)RootNode).SetAttribute("AutoUpdate", value ? "True" : "False");
             }
         }
         public void Refresh()
