@@ -83,11 +83,9 @@ namespace Configuation
                 SourceLevels LogLevel = SourceLevels.Off;
                 foreach (String level in Levels)
                 {
-                    SourceLevels LogLevel1 = SourceLevels.Off;
                     try
                     {
-                        LogLevel1 = (SourceLevels)Convert.ToInt32(level);
-                        LogLevel |= LogLevel1;
+                        LogLevel |= (SourceLevels)Convert.ToInt32(level);
                     }
                     catch
                     { }
@@ -100,11 +98,10 @@ namespace Configuation
             get
             {
                 // PID and Version stay as {0} and {1} placeholders for a later String.Format.
-                String format = String.Format("{0}?{1}&{2}",
+                return String.Format("{0}?{1}&{2}",
                     EnvironmentInfo.GetValue("DownloadURL"),
                     "PID={0}",
                     "Version={1}");
-                return format;
             }
         }
         public static String AppInstallFolder
@@ -224,8 +221,7 @@ namespace Configuation
         {
             get
             {
-                String path = Path.Combine(CommonAppDataFolder, "UserInfo.xml");
-                return path;
+                return Path.Combine(CommonAppDataFolder, "UserInfo.xml");
             }
         }
         public static String CurrentVersionInfoPath
@@ -247,65 +243,56 @@ namespace Configuation
             get
             {
                 // Only builds the path; the file may not exist.
-                String path = Path.Combine(UpdateFolder, "NewVersionInfo.xml");
-
-                return path;
+                return Path.Combine(UpdateFolder, "NewVersionInfo.xml");
             }
         }
         public static String EnvironmentInfoPath
         {
             get
             {
-                String path = Path.Combine(AppInstallFolder, "EnvironmentInfo.xml");
-                return path;
+                return Path.Combine(AppInstallFolder, "EnvironmentInfo.xml");
             }
         }
         public static String MonitorXmlPath
         {
             get
             {
-                String path = Path.Combine(AppDataFolder, "MonitorSetting.xml");
-                return path;
+                return Path.Combine(AppDataFolder, "MonitorSetting.xml");
             }
         }
         public static String MainAppPath
         {
             get
             {
-                String path = Path.Combine(AppInstallFolder, MainAppName);
-                return path;
+                return Path.Combine(AppInstallFolder, MainAppName);
             }
         }
         public static String MiddlewarePath
         {
             get
             {
-                String path = Path.Combine(AppInstallFolder, MiddlewareName);
-                return path;
+                return Path.Combine(AppInstallFolder, MiddlewareName);
             }
         }
         public static String RestoreToolPath
         {
             get
             {
-                String path = Path.Combine(AppInstallFolder, "RestoreTool.exe");
-                return path;
+                return Path.Combine(AppInstallFolder, "RestoreTool.exe");
             }
         }
         public static String UpdateToolPath
         {
             get
             {
-                String path = Path.Combine(AppInstallFolder, "UpdateTool.exe");
-                return path;
+                return Path.Combine(AppInstallFolder, "UpdateTool.exe");
             }
         }
         public static String LockSettingFilePath
         {
             get
             {
-                String path = Path.Combine(CommonAppDataFolder, "Setting.txt");
-                return path;
+                return Path.Combine(CommonAppDataFolder, "Setting.txt");
             }
         }
 

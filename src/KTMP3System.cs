@@ -63,8 +63,7 @@ namespace Configuation
         {
             get
             {
-                String strVersion = String.Format("1.0.0.{0}", m_VersionSmall);
-                return strVersion;
+                return String.Format("1.0.0.{0}", m_VersionSmall);
             }
         }
     }

@@ -156,8 +156,7 @@ namespace Configuation
             }
             catch
             {
-                int nCompared = String.Compare(version1, version2);
-                return nCompared;
+                return String.Compare(version1, version2);
             }
         }
     }
