@@ -44,9 +44,9 @@ namespace Configuation
                 char[] chars = new char[6];
                 // Latin-1 gives each byte as the char of the same value; a short file leaves zero
                 // characters.
-                reader.Read(chars, 0, 6);
+                reader.Read(chars, 0, chars.Length);
                 // The first two bytes hold the index, high byte first.
-                m_LastPlayIndex = (short)((byte)chars[0] * 256 + (byte)chars[1]);
+                m_LastPlayIndex = (short)(chars[0] * 256 + chars[1]);
                 m_Volume = (byte)chars[2];
                 m_Sleep = (byte)chars[3];
                 m_VersionLarge = chars[4];
