@@ -10,13 +10,13 @@ namespace Configuation
         /// Loaded once in the constructor; a failed load only shows a message box, leaving an empty
         /// document, so later GetValue calls throw.
         /// </summary>
-        private XmlDocument m_DeviceInfoXml;
+        private XmlDocument m_EnvironmentInfoXml;
         public EnvironmentInfo(string path)
         {
-            m_DeviceInfoXml = new XmlDocument();
+            m_EnvironmentInfoXml = new XmlDocument();
             try
             {
-                m_DeviceInfoXml.Load(path);
+                m_EnvironmentInfoXml.Load(path);
             }
             catch (Exception ex)
             {
@@ -26,7 +26,7 @@ namespace Configuation
         }
         protected XmlNode RootNode
         {
-            get { return m_DeviceInfoXml.DocumentElement; }
+            get { return m_EnvironmentInfoXml.DocumentElement; }
         }
         public String GetValue(String key)
         {
